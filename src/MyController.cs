@@ -420,7 +420,7 @@ public class MyController : MonoBehaviour
         if (tyreHit.collider != null) {
             tyreTag = tyreHit.collider.tag;
             forwardSlip = Math.Abs(tyreHit.forwardSlip);
-            IsInGrass(tyreTag);
+            isTyreInGrass = IsInGrass(tyreTag);
         }
         // An empty tag, meaning no ground contact, falls to the default grip column.
         float tyreMultiplier = frictionFactors[BikeType, GetGripArrayIndexFromTag(tyreTag)] + frictionPenalty;
