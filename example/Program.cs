@@ -28,7 +28,7 @@ Input.axes["Vertical"] = 1f;
 bool pitPassed = false;
 for (int second = 0; Application.loadedLevelName != "BikeSelection";) {
 	Input.axes["Horizontal"] = Time.time > 10f && Time.time < 11f ? 0.5f : 0f;
-	if (Time.time > 14f && second == 14) {
+	if (second == 14) {
 		Input.keysDown.Add("RightShift");
 	}
 	if (!pitPassed && bike.transform.position.z > level.tyreReset.transform.position.z) {

@@ -8,12 +8,6 @@ namespace UnityEngine
 	{
 		public float x;
 		public float y;
-
-		public Vector2(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-		}
 	}
 
 	public struct Vector3
@@ -69,12 +63,12 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
+		private float x;
+		private float y;
+		private float z;
+		private float w;
 
-		public Quaternion(float x, float y, float z, float w)
+		private Quaternion(float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;
