@@ -4,7 +4,7 @@ using UnityEngine;
 
 // Does the engine's part: builds the menu and the chosen level, runs frames, feeds input, clicks
 // and prints what the screen shows. The scripts in src/ do all the computing.
-static string Screen()
+static string ShownText()
 {
 	string text = string.Join(" | ", GUI.shown.Select(s => s.text.Replace('\n', ' ').Trim()).Where(t => t != "").Distinct());
 	int tyres = GUI.shown.FindIndex(s => s.text == " Tyres");
@@ -14,7 +14,7 @@ static string Screen()
 LevelChooser menu = Level.BuildMenu();
 Engine.Start();
 Engine.Frame();
-Console.WriteLine("Menu: " + Screen());
+Console.WriteLine("Menu: " + ShownText());
 GUI.click = menu.levelname[0];
 Engine.Frame();
 Console.WriteLine("Level loaded: " + Application.loadedLevelName);
@@ -37,12 +37,12 @@ for (int second = 0; Application.loadedLevelName != "BikeSelection";) {
 	}
 	Engine.Frame();
 	if (GUI.shown.Any(s => s.text == "Exit to Main Menu")) {
-		Console.WriteLine("Game over: " + Screen());
+		Console.WriteLine("Game over: " + ShownText());
 		GUI.click = "Exit to Main Menu";
 		Engine.Frame();
 		Console.WriteLine("Level loaded: " + Application.loadedLevelName);
 	} else if (Time.time >= second + 1) {
 		second = (int)Time.time;
-		Console.WriteLine(string.Format("{0,2} s  z {1,6:F1} m  {2}", second, bike.transform.position.z, Screen()));
+		Console.WriteLine(string.Format("{0,2} s  z {1,6:F1} m  {2}", second, bike.transform.position.z, ShownText()));
 	}
 }
