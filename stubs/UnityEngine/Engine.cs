@@ -12,12 +12,16 @@ namespace UnityEngine
 			return GameObject.scene.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 		}
 
-		/// <summary>Calls the message on each behaviour still in play when its turn comes.</summary>
-		private static void Broadcast(string message)
+		/// <summary>Calls the message on each behaviour still in play when its turn comes; once only if asked.</summary>
+		private static void Broadcast(string message, bool once = false)
 		{
 			foreach (MonoBehaviour behaviour in Behaviours()) {
 				if (behaviour.gameObject.inPlay) {
-					behaviour.Call(message, null);
+					if (once) {
+						behaviour.SendOnce(message);
+					} else {
+						behaviour.Call(message, null);
+					}
 				}
 			}
 		}
@@ -25,21 +29,8 @@ namespace UnityEngine
 		/// <summary>Awake, then Start, to every behaviour in play that has not had it.</summary>
 		public static void Start()
 		{
-			foreach (MonoBehaviour behaviour in Behaviours()) {
-				if (behaviour.gameObject.inPlay) {
-					behaviour.Send("Awake", ref behaviour.awoken);
-				}
-			}
-			StartNew();
-		}
-
-		private static void StartNew()
-		{
-			foreach (MonoBehaviour behaviour in Behaviours()) {
-				if (behaviour.gameObject.inPlay) {
-					behaviour.Send("Start", ref behaviour.started);
-				}
-			}
+			Broadcast("Awake", true);
+			Broadcast("Start", true);
 		}
 
 		public static void Frame()
@@ -50,7 +41,7 @@ namespace UnityEngine
 				Broadcast("FixedUpdate");
 				Physics.Simulate(Time.deltaTime);
 			}
-			StartNew();
+			Broadcast("Start", true);
 			Broadcast("Update");
 			Time.time += Time.deltaTime;
 			GUI.shown.Clear();

@@ -21,7 +21,7 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CloneTree((GameObject)original, null, map);
-			foreach (var pair in map.ToList()) {
+			foreach (var pair in map) {
 				if (pair.Key is Component && !(pair.Key is Transform)) {
 					CopyFields(pair.Key, pair.Value, map);
 				}
@@ -29,9 +29,9 @@ namespace UnityEngine
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			copy.SetActive(true);
-			foreach (var pair in map.ToList()) {
+			foreach (var pair in map) {
 				if (pair.Value is MonoBehaviour behaviour && behaviour.gameObject.inPlay) {
-					behaviour.Send("Awake", ref behaviour.awoken);
+					behaviour.SendOnce("Awake");
 				}
 			}
 			return copy;
@@ -124,14 +124,13 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken;
-		internal bool started;
+		/// <summary>The once-only messages (Awake, Start) this behaviour has had.</summary>
+		private readonly HashSet<string> sent = new HashSet<string>();
 
-		/// <summary>Calls the named message once, if the script has it, and marks it as sent.</summary>
-		internal void Send(string message, ref bool sent)
+		/// <summary>Calls the named message once, if the script has it.</summary>
+		internal void SendOnce(string message)
 		{
-			if (!sent) {
-				sent = true;
+			if (sent.Add(message)) {
 				Call(message, null);
 			}
 		}
