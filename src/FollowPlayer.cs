@@ -113,7 +113,7 @@ public class FollowPlayer : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Adds instant frame rates weighted by timeScale, so a paused frame adds 0 and lowers the
         // shown average.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0.0f ? Time.timeScale / Time.deltaTime : 0.0f;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

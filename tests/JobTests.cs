@@ -332,6 +332,10 @@ public class JobTests
 		Input.keysDown.Add("space");
 		Play.Run(1f);
 		Assert.True(Play.Shows("Checkpoints: 0\nCoins: 0\n\nFPS: 50 "));
+		Play.Click("Pause");
+		Play.Click("Continue");
+		Play.Run(0.6f);
+		Assert.Matches(@"FPS: \d+ $", GUI.shown.First(s => s.text.StartsWith("Checkpoints")).text);
 		for (int i = 0; i < 3; i++) {
 			Input.touches.Add(new Touch());
 		}
