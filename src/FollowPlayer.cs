@@ -466,6 +466,7 @@ public class FollowPlayer : MonoBehaviour
 		}
 		if(GUI.Button(new Rect(0, 6*heightButton, widthButton, heightButton), "Exit to Main Menu", myButtonStyle))
 		{
+			alpha = 0.0f;
 			Time.timeScale = 1.0F;
 			paused = false;
 			Application.LoadLevel("BikeSelection");

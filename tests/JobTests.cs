@@ -253,6 +253,10 @@ public class JobTests
 		Play.Run(3.5f);
 		Play.Click("Exit to Main Menu");
 		Assert.Equal("BikeSelection", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+		Level.Build("city");
+		Play.Race();
+		Assert.True(Play.Shows("GO") && PlayerState.gameStarted);
 	}
 
 	[Fact]
