@@ -140,6 +140,7 @@ public class MyController : MonoBehaviour
 				effectHigh = effectBundle.getEffect("High");
 			} catch (Exception e) {
 				Debug.Log (e.ToString());
+				hapticsEnabled = false;
 			}
 		}
 	}
@@ -181,13 +182,13 @@ public class MyController : MonoBehaviour
         int inputState= 0;
         for (int i = 0; i < Input.touchCount; i++)
         {
-            // The right half adds 1 and the left half adds 2, so 3 means both. A touch exactly on
-            // the middle adds nothing.
+            // A right-half touch sets 1 and a left-half touch sets 2, however many fingers, so 3
+            // means both. A touch exactly on the middle sets nothing.
             if (Input.GetTouch(i).position.x > Screen.width / 2.0f) {
-                inputState = inputState + 1;
+                inputState = inputState | 1;
             }
             if (Input.GetTouch(i).position.x < Screen.width / 2.0f) {
-                inputState = inputState + 2;
+                inputState = inputState | 2;
             }
         }
         
@@ -278,7 +279,7 @@ public class MyController : MonoBehaviour
 					if (rotationalSpeed < 0f) {
 						rotationalSpeed = Mathf.Max (-speed / 2f, rotationalSpeed);
 					}
-					transform.Rotate (new Vector3 (0f, -rotationalSpeed * Time.smoothDeltaTime * Mathf.Rad2Deg, 0f));
+					transform.Rotate (new Vector3 (0f, -rotationalSpeed * Time.deltaTime * Mathf.Rad2Deg, 0f));
 				}
 			}
 		}

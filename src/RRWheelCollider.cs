@@ -44,7 +44,7 @@ public class RRWheelCollider : MonoBehaviour
 			// Resetting m_prevPosition keeps the move from reading as wheel speed in the next slip
 			// step.
 			m_dummyWheel.localPosition = transform.localPosition + m_center;
-			m_prevPosition = m_dummyWheel.localPosition;
+			m_prevPosition = m_dummyWheel.position;
 		}
 	}
 	
@@ -312,14 +312,14 @@ public class RRWheelCollider : MonoBehaviour
 		
 		m_wheelAngularVelocity += angAccel * UnityEngine.Time.deltaTime;
 		
-		// Braking runs after motor and friction torque. When the integer-truncated velocities
-		// before and after braking differ in sign, the wheel stops at zero rather than reversing.
+		// Braking runs after motor and friction torque. When the velocities before and after
+		// braking differ in sign, the wheel stops at zero rather than reversing.
 		if (Mathf.Abs(m_wheelAngularVelocity) > 0.0001f && m_wheelBrakeTorque > 0)
 		{
 			float brakeTorque = -Mathf.Sign(m_wheelAngularVelocity) * m_wheelBrakeTorque;
 			float angBrake = brakeTorque/(mass * radius * radius/2 + additionalInertia);
 			float wheelAngularVelocityAfterBraking = m_wheelAngularVelocity + angBrake * UnityEngine.Time.deltaTime;
-			if (Mathf.Sign((int)wheelAngularVelocityAfterBraking) != Mathf.Sign((int)m_wheelAngularVelocity))
+			if (Mathf.Sign(wheelAngularVelocityAfterBraking) != Mathf.Sign(m_wheelAngularVelocity))
 			{
 				m_wheelAngularVelocity = 0;
 			}

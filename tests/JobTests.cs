@@ -85,12 +85,31 @@ public class JobTests
 		Assert.Equal(Mathf.Lerp(0.6f, 1f, bike.throttle), engine.volume, 4);
 		Assert.True(bike.frontWheel.isGrounded && bike.rearWheel.isGrounded);
 		Assert.InRange(bike.rearWheel.suspensionCompression, 0.01f, 0.2f);
+		// A centre set while riding does not read as a jump in wheel speed.
+		bike.rearWheel.center = Vector3.zero;
+		Engine.Frame();
+		bike.rearWheel.GetGroundHit(out RRWheelHit hit);
+		Assert.InRange(hit.forwardSlip, -10f, 10f);
 		Input.axes["Vertical"] = -1f;
 		Play.Run(6f);
 		Vector3 stopped = bike.transform.position;
 		Play.Run(1f);
 		Assert.True((bike.transform.position - stopped).magnitude < 0.05f);
 		Assert.Equal(0, bike.CurrentGear);
+		// A wheel turning slowly in the air stops under the brake, not turning backwards.
+		var body = new GameObject("Body");
+		body.AddComponent<Rigidbody>();
+		body.transform.position = new Vector3(0f, 50f, 0f);
+		var axle = new GameObject("Axle");
+		axle.transform.parent = body.transform;
+		RRWheelCollider wheel = axle.AddComponent<RRWheelCollider>();
+		Engine.Start();
+		wheel.motorTorque = 125f;
+		Engine.Frame();
+		wheel.motorTorque = 0f;
+		wheel.brakeTorque = 100f;
+		Play.Run(0.1f);
+		Assert.Equal(0f, wheel.rpm);
 	}
 
 	[Fact]
@@ -148,9 +167,15 @@ public class JobTests
 		Input.touches.Add(new Touch { position = new Vector2 { x = 600f, y = 100f } });
 		Play.Run(0.5f);
 		Assert.Equal((1f, 0f), (bike.throttle, bike.brake));
-		Input.touches[0] = new Touch { position = new Vector2 { x = 200f, y = 100f } };
+		Input.touches.Add(new Touch { position = new Vector2 { x = 700f, y = 100f } });
+		Engine.Frame();
+		Assert.Equal((1f, 0f), (bike.throttle, bike.brake));
+		Input.touches.Clear();
+		Input.touches.Add(new Touch { position = new Vector2 { x = 200f, y = 100f } });
+		Input.touches.Add(new Touch { position = new Vector2 { x = 100f, y = 100f } });
 		Engine.Frame();
 		Assert.Equal((0f, 1f), (bike.throttle, bike.brake));
+		Input.touches.RemoveAt(1);
 		Input.touches.Add(new Touch { position = new Vector2 { x = 600f, y = 100f } });
 		Play.Run(0.5f);
 		Assert.Equal((1f, 1f), (bike.throttle, bike.brake));
