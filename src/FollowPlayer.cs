@@ -159,7 +159,7 @@ public class FollowPlayer : MonoBehaviour
         // fade-out and game-over screen.
         if(controller.controlLost || PlayerState.gameTime < 0.0f || !controller.IsPositionValid())
         {
-			FaceOut();
+			FadeOut();
 			
             return;
         }
@@ -348,7 +348,7 @@ public class FollowPlayer : MonoBehaviour
     {
         // The tangent of the lean angle is the sideways force relative to weight, and the label
         // calls it that.
-        float radAngle = (float)Math.Tan(controller.leanAngle * Mathf.Deg2Rad);
+        float weightMultiplier = (float)Math.Tan(controller.leanAngle * Mathf.Deg2Rad);
 
         string debugLabel = "Speed: " + controller.rigidbody.velocity.magnitude*3.6f + "\n";
         debugLabel+=formatedFPS+"\n";
@@ -357,7 +357,7 @@ public class FollowPlayer : MonoBehaviour
 
         debugLabel += "Max Lean Angle: " + controller.MaxLeanAngle + "\n";
 
-        debugLabel += "Force(Weight multiplier): " + radAngle + "\n";
+        debugLabel += "Force(Weight multiplier): " + weightMultiplier + "\n";
         debugLabel += "Motor Torque: " + controller.rearWheel.motorTorque + "\n";
         debugLabel += "Brake Torque: " + controller.rearWheel.brakeTorque + "\n";
         debugLabel += "RPM: " + controller.EngineRPM + "\n";
@@ -477,7 +477,7 @@ public class FollowPlayer : MonoBehaviour
     /// The fade to black takes about 3.3 seconds at speed 0.3; the game-over menu shows from 90%
     /// and time stops at 99.9%.
     /// </summary>
-    void FaceOut()
+    void FadeOut()
     {
         alpha += fadeSpeed * Time.deltaTime;
         alpha = Mathf.Clamp01(alpha);

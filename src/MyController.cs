@@ -445,7 +445,7 @@ public class MyController : MonoBehaviour
         // The maximum lean is the friction angle atan(grip) in degrees, scaled down as the tyres
         // wear. Grip 1.1 gives 47.7°, which becomes about 23.9° at half of maxTyreMeters. The
         // value never goes below 4°.
-        MaxLeanAngle = 57.29578f * Mathf.Atan(Mathf.Max(tyreMultiplier, rearTyreMultiplier)) * (1f - travelledDistance / maxTyreMeters);
+        MaxLeanAngle = Mathf.Rad2Deg * Mathf.Atan(Mathf.Max(tyreMultiplier, rearTyreMultiplier)) * (1f - travelledDistance / maxTyreMeters);
         MaxLeanAngle = Mathf.Max(MaxLeanAngle, 4f);
 
         float skidVolume = 0f;
@@ -455,15 +455,15 @@ public class MyController : MonoBehaviour
         }
         
         if (isTyreInGrass) {
-            float skirPitch = Mathf.Min(tyreMultiplier, rearTyreMultiplier);
-            skirPitch = Mathf.Min(1f, skirPitch / 0.9f);
-            GrassSkidSound.pitch = Mathf.SmoothStep(0f, 1f, skirPitch);
+            float skidPitch = Mathf.Min(tyreMultiplier, rearTyreMultiplier);
+            skidPitch = Mathf.Min(1f, skidPitch / 0.9f);
+            GrassSkidSound.pitch = Mathf.SmoothStep(0f, 1f, skidPitch);
             GrassSkidSound.volume = Mathf.SmoothStep(0f, 1f, skidVolume) * skidSoundTreshold;
             SkidSound.volume = 0f;
         } else {
-            float skirPitch = Mathf.Min(tyreMultiplier, rearTyreMultiplier);
-            skirPitch = Mathf.Min(1f, skirPitch / 1.6f);
-            SkidSound.pitch = Mathf.SmoothStep(0f, 1f, skirPitch);
+            float skidPitch = Mathf.Min(tyreMultiplier, rearTyreMultiplier);
+            skidPitch = Mathf.Min(1f, skidPitch / 1.6f);
+            SkidSound.pitch = Mathf.SmoothStep(0f, 1f, skidPitch);
             SkidSound.volume = Mathf.SmoothStep(0f, 1f, skidVolume) * skidSoundTreshold;
             GrassSkidSound.volume = 0f;
         }
@@ -558,7 +558,7 @@ public class MyController : MonoBehaviour
         if (Application.platform != RuntimePlatform.WindowsEditor) {
 			// Lean is taken from the device tilt as atan(x / y) in degrees, then low-pass
 			// filtered.
-			float value = 57.29578f * Mathf.Atan((Input.acceleration.x / Input.acceleration.y));
+			float value = Mathf.Rad2Deg * Mathf.Atan((Input.acceleration.x / Input.acceleration.y));
 			leanAngle = Mathf.Lerp(leanAngle, value, LowPassFilterFactor);
 
             switch (CheckInputState() ) {
