@@ -5,7 +5,7 @@ using AssemblyCSharp;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test for each job in jobs.md, through the scripts as a level joins them.</summary>
+/// <summary>One test for each job the scripts offer, through the scripts as a level joins them.</summary>
 public class JobTests
 {
 	[Fact]
